@@ -11,7 +11,7 @@ namespace Cheesesquare
 {
     public class EventsService
     {
-        const string BASE_URL = "https://videoapi.example/api/";
+        static readonly string BASE_URL = Environment.GetEnvironmentVariable("VIDEOAPI_URL") ?? "https://videoapi.example/api/";
 
         public async Task<TereResponse> Tere(Guid guid)
         {
