@@ -20,6 +20,8 @@ using Android.Widget;
 using Com.Google.Android.Youtube.Player;
 
 var app = Device.App = Assembly.LoadFrom(Path.GetFullPath(args[0]));
+// The app's personal folder, which Android makes for each app.
+Environment.GetFolderPath(Environment.SpecialFolder.Personal, Environment.SpecialFolderOption.Create);
 SynchronizationContext.SetSynchronizationContext(Device.Main);
 Device.Start(new Intent(Application.Context, app.GetTypes().First(t => Device.Attribute(t)?.MainLauncher == true)));
 Device.Main.RunUntilIdle();
