@@ -99,7 +99,7 @@ public class ScreenTests
     [Fact]
     public void ThumbnailsLoadedOnceComeFromTheCacheAndMissingOnesLeaveNoImage()
     {
-        var server = new Server();
+        using var server = new Server();
         server.Edit("data.json", "thumbs/g6Nm1yU4sE8.png", "missing/g6Nm1yU4sE8.png");
         using var phone = new Phone(server);
         Assert.Contains("\n1. [no image] | Prank calls gone wrong", phone.Screen);

@@ -42,8 +42,12 @@ namespace Android.Gms.Ads
         public AdListener AdListener { get; set; }
         public bool IsLoaded { get; private set; }
         public void LoadAd(AdRequest request) => IsLoaded = !string.IsNullOrEmpty(AdUnitId);
-        /// <summary>Over the screen until the user closes it, which calls AdListener.OnAdClosed.</summary>
-        public void Show() => Device.Ad = this;
+        /// <summary>Over the screen until the user closes it, which calls AdListener.OnAdClosed. Shown once a load.</summary>
+        public void Show()
+        {
+            IsLoaded = false;
+            Device.Ad = this;
+        }
     }
 }
 
