@@ -188,7 +188,7 @@ namespace Android.Widget
             set
             {
                 adapter = value;
-                Rows = Enumerable.Range(0, value.Count).Select(i => value.GetView(i, null, this)).ToList();
+                Rows = Enumerable.Range(0, value.Count).Select(i => value.GetView(i, null, null)).ToList();
             }
         }
     }
