@@ -51,7 +51,7 @@ namespace Cheesesquare
 				}
 				// Static, so all instances share it. The click handler indexes this array, not the
 				// adapter's copy.
-				Videos = videos.ToArray();
+				Videos = videos.Where(v => v != null).ToArray();
 
 				var lv = FindViewById<ListView>(Resource.Id.videosListView);
 				lv.Adapter = new VideosListAdapter(this, Videos);				
@@ -173,12 +173,12 @@ namespace Cheesesquare
 				view.FindViewById<TextView>(Resource.Id.ContentText).Text = items[position].Title;				
 				view.FindViewById<TextView>(Resource.Id.SupportingText).Text = items[position].ViewCount + " views";
 				// One tick is 100 ns, so Time * 1,000,000 ticks is Time tenths of a second. For
-				// example, Time 1800 gives 180 s, shown as "3:00". "m" is the minutes component
-				// only, so hours are not shown.
+				// example, Time 1800 gives 180 s, shown as "3:00". An hour or more shows as 60
+				// minutes or more.
 				TimeSpan timeSpan = new TimeSpan(items[position].Time * 1000000);
-				view.FindViewById<TextView>(Resource.Id.TimeText).Text = timeSpan.ToString("m\\:ss");
+				view.FindViewById<TextView>(Resource.Id.TimeText).Text = (int)timeSpan.TotalMinutes + timeSpan.ToString("\\:ss");
 
-				new DownloadImageTask (view.FindViewById<ImageView> (Resource.Id.ImageView)).Execute (items[position].Thumb1);
+				BitmapUtils.Download (items[position].Thumb1, view.FindViewById<ImageView> (Resource.Id.ImageView), context.Resources, null);
 				return view;
 			}
 		}
@@ -326,7 +326,7 @@ namespace Cheesesquare
 				view.FindViewById<TextView>(Resource.Id.ContentText).Text = items[position].Title;
 				view.FindViewById<TextView>(Resource.Id.SupportingText).Text = items[position].ViewCount + " views";
 				TimeSpan timeSpan = new TimeSpan(items[position].Time * 1000000);
-				view.FindViewById<TextView>(Resource.Id.TimeText).Text = timeSpan.ToString("m\\:ss");
+				view.FindViewById<TextView>(Resource.Id.TimeText).Text = (int)timeSpan.TotalMinutes + timeSpan.ToString("\\:ss");
 
 			    ImageView imageView = view.FindViewById<ImageView>(Resource.Id.ImageView);
 
@@ -334,7 +334,7 @@ namespace Cheesesquare
                 // thumbnail while the new one downloads.
                 imageView.SetImageDrawable(null);
 
-                new DownloadImageTask (imageView).Execute (items[position].Thumb1);
+                BitmapUtils.Download (items[position].Thumb1, imageView, context.Resources, null);
 				return view;
 			}
 		}

@@ -108,9 +108,10 @@ namespace Cheesesquare
             if (imgRef != null && bitmap != null)
             {
                 var imageView = (ImageView)imgRef.Target;
-                BitmapUtils.GetTask(imageView);
-                // Target becomes null once the view has been collected.
-                if (imageView != null)
+                var task = BitmapUtils.GetTask(imageView);
+                // Target becomes null once the view has been collected. A view that has since been
+                // handed to another task keeps that task's image.
+                if (imageView != null && task == this)
                 {
                     imageView.SetImageBitmap(bitmap);
                 }

@@ -50,8 +50,8 @@ namespace Cheesesquare
         {
             // Reads the whole body into memory as one string.
             var request = HttpWebRequest.Create(url);
-            var response = await request.GetResponseAsync();
-            var sr = new StreamReader(response.GetResponseStream());
+            using var response = await request.GetResponseAsync();
+            using var sr = new StreamReader(response.GetResponseStream());
             var responseText = sr.ReadToEnd();
             return responseText;
         }
@@ -95,9 +95,7 @@ namespace Cheesesquare
             get
             {             
              
-                // This is the build codename, not the release number. On release builds it is
-                // "REL".
-                return Android.OS.Build.VERSION.Codename;
+                return Android.OS.Build.VERSION.Release;
             }
         }
 

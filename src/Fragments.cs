@@ -88,9 +88,9 @@ namespace Cheesesquare
                 view.FindViewById<TextView> (Resource.Id.SupportingText).Text = "Published at " + items[position].PublishedAt.ToLongDateString();
 				// Time is in tenths of a second. For example, 600 gives "1:00".
 				TimeSpan timeSpan = new TimeSpan(items[position].Time * 1000000);
-				view.FindViewById<TextView>(Resource.Id.TimeText).Text = timeSpan.ToString("m\\:ss");
+				view.FindViewById<TextView>(Resource.Id.TimeText).Text = (int)timeSpan.TotalMinutes + timeSpan.ToString("\\:ss");
 
-                new DownloadImageTask (view.FindViewById<ImageView> (Resource.Id.ImageView)).Execute (items[position].Thumb1);
+                BitmapUtils.Download (items[position].Thumb1, view.FindViewById<ImageView> (Resource.Id.ImageView), context.Resources, null);
 
                 return view;
 			}
@@ -174,7 +174,7 @@ namespace Cheesesquare
 				// The row shows the category's video count rather than view counts.
 				view.FindViewById<TextView>(Resource.Id.SupportingText).Text = items[position].Videos.Count() + " videos";
 
-                new DownloadImageTask (view.FindViewById<ImageView> (Resource.Id.ImageView)).Execute (items[position].Thumb);
+                BitmapUtils.Download (items[position].Thumb, view.FindViewById<ImageView> (Resource.Id.ImageView), context.Resources, null);
 				return view;
 			}
 		}		

@@ -51,10 +51,9 @@ namespace Cheesesquare
                 // Each unit of Time becomes 1,000,000 ticks, a tenth of a second, so Time 600
                 // shows as "1:00".
                 TimeSpan tsFromVideoSeconds = new TimeSpan((long)(items[position].Time * 1000000));
-                // The m specifier prints only the minutes component, so an hour or more is not
-                // shown.
-                view.FindViewById<TextView>(Resource.Id.Time).Text = tsFromVideoSeconds.ToString(@"m\:ss");
-                new DownloadImageTask(view.FindViewById<ImageView>(Resource.Id.Thumb)).Execute(items[position].Thumb1);
+                // Whole minutes, so an hour or more shows as 60 minutes or more.
+                view.FindViewById<TextView>(Resource.Id.Time).Text = (int)tsFromVideoSeconds.TotalMinutes + tsFromVideoSeconds.ToString(@"\:ss");
+                BitmapUtils.Download(items[position].Thumb1, view.FindViewById<ImageView>(Resource.Id.Thumb), context.Resources, null);
 
                 return view;
             }

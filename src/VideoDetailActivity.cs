@@ -34,8 +34,9 @@ namespace Cheesesquare
 				FindViewById<TextView> (Resource.Id.Title).Text = video.Title;
 				FindViewById<TextView> (Resource.Id.ViewCount).Text = video.ViewCount + " views";
 				FindViewById<TextView> (Resource.Id.PublishedAt).Text = "Published at " + video.PublishedAt.ToLongDateString ();
-				FindViewById<TextView> (Resource.Id.Time).Text = new TimeSpan (video.Time * 1000000).ToString ("m\\:ss");
-				new DownloadImageTask (FindViewById<ImageView> (Resource.Id.Thumb)).Execute (video.Thumb1);
+				var time = new TimeSpan (video.Time * 1000000);
+				FindViewById<TextView> (Resource.Id.Time).Text = (int)time.TotalMinutes + time.ToString ("\\:ss");
+				BitmapUtils.Download (video.Thumb1, FindViewById<ImageView> (Resource.Id.Thumb), Resources, null);
 
 				SetSupportActionBar (FindViewById<Android.Support.V7.Widget.Toolbar> (Resource.Id.toolbar));
 				if (SupportActionBar != null)

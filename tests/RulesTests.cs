@@ -47,7 +47,7 @@ public class RulesTests
     }
 
     [Fact]
-    public void DownloadStartsOneTaskPerUrlAndAnotherUrlCancelsTheOlderTask()
+    public void DownloadStartsOneTaskPerUrlAndOnlyTheViewsLatestTaskSetsItsImage()
     {
         using var server = new Server();
         var before = SynchronizationContext.Current;
@@ -65,6 +65,7 @@ public class RulesTests
             Assert.Same(first, BitmapUtils.GetTask(view));
             BitmapUtils.Download(server.Url + "thumbs/none.png", view, null, placeholder);
             Assert.NotSame(first, BitmapUtils.GetTask(view));
+            new DownloadImageTask(view).Execute(server.Url + "thumbs/c1.png");
             Device.Main.RunUntilIdle();
             Assert.Same(placeholder, ((BitmapDrawable)view.Drawable).Bitmap);
         }

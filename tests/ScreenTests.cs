@@ -30,6 +30,11 @@ public class ScreenTests
             Assert.Contains("Prank calls renamed", phone.Screen);
             Assert.Contains("Added clip", phone.Screen);
         }
+
+        server.Edit("data.json", "\"videos\": [", "\"videos\": [ { \"youTubeId\": \"m\", \"viewCount\": \"many\" },");
+        using (var phone = new Phone(server, home)) Assert.Matches(@"^== Best Videos Bigo Live\nError: Error converting value ""many"".*\[OK\]\n> $", phone.Screen);
+        server.Dispose();
+        using (var phone = new Phone(server, home)) Assert.Matches(@"^== Best Videos Bigo Live\nError: Connection refused .*\[OK\]\n> $", phone.Screen);
     }
 
     [Fact]

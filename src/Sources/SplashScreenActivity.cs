@@ -32,7 +32,7 @@ namespace Cheesesquare.Sources
         }
 
         /// <summary>
-        /// async void, so a caller cannot see failures; the catch keeps them inside. Categories are
+        /// async void, so a caller cannot see failures; the catch shows them. Categories are
         /// fetched again only when the server's video count differs from the stored one. Otherwise
         /// the cached list is used.
         /// </summary>
@@ -57,7 +57,8 @@ namespace Cheesesquare.Sources
                 }
 
                 StartActivity(typeof(MainActivity));
-            }catch{
+            }catch (Exception e){
+				ShowError(e);
 			}
         }
 
@@ -142,8 +143,14 @@ namespace Cheesesquare.Sources
                 {
                     Load(tr);
                 }
-            }catch{
+            }catch (Exception e){
+				ShowError(e);
 			}
+        }
+
+        void ShowError(Exception e)
+        {
+            new AlertDialog.Builder(this).SetPositiveButton("OK", (sender, args) => { }).SetMessage(e.Message).SetTitle("Error").Show();
         }
     }
 }

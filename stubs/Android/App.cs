@@ -51,7 +51,7 @@ namespace Android.OS
         public static string Model => "Stand-in Device";
         public static class VERSION
         {
-            public static string Codename => "REL";
+            public static string Release => "14";
         }
     }
 
@@ -112,6 +112,7 @@ namespace Android.Content
     public class Context : Java.Lang.Object
     {
         public const string TelephonyService = "phone";
+        public Android.Content.Res.Resources Resources { get; } = new Android.Content.Res.Resources();
         public Java.Lang.Object GetSystemService(string name) => name == TelephonyService ? new TelephonyManager() : null;
         public void StartActivity(Type type) => StartActivity(new Intent(this, type));
         public void StartActivity(Intent intent) => Device.Start(intent);
