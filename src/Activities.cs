@@ -64,9 +64,8 @@ namespace Cheesesquare
 					SupportActionBar.SetDisplayHomeAsUpEnabled (true);
 					SupportActionBar.SetDisplayShowHomeEnabled (true);
 				}				
-				// 2 matches Consts.AdSettings_Favorites and is passed as a literal.
-				_adView = Settings.Default.AddBanner(this, 2);
-				_adService = new InterstitialService(this, this, 2);				
+				_adView = Settings.Default.AddBanner(this, Consts.AdSettings_Favorites);
+				_adService = new InterstitialService(this, this, Consts.AdSettings_Favorites);				
 			}
 			catch { }
 		}
@@ -222,9 +221,8 @@ namespace Cheesesquare
 					SupportActionBar.SetDisplayShowHomeEnabled (true);
 				}
 
-				// 1 matches Consts.AdSettings_VideosListActivity.
-				_adView = Settings.Default.AddBanner(this, 1);
-				_adService = new InterstitialService(this, this, 1);
+				_adView = Settings.Default.AddBanner(this, Consts.AdSettings_VideosListActivity);
+				_adService = new InterstitialService(this, this, Consts.AdSettings_VideosListActivity);
 			}
 			catch { }
 		}

@@ -72,7 +72,7 @@ namespace Cheesesquare
 			lv.ItemClick += Lv_ItemClick;
 
 			// This fragment is passed to the service as its IHasNextActivity.
-			_adService = new InterstitialService (Activity, this, 0);
+			_adService = new InterstitialService (Activity, this, Consts.AdSettings_MainActivity);
 
 			return lv;
         }
