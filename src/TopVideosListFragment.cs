@@ -50,9 +50,9 @@ namespace Cheesesquare
                 view.FindViewById<TextView>(Resource.Id.ViewCount).Text = items[position].ViewCount + " views";
                 // Each unit of Time becomes 1,000,000 ticks, a tenth of a second, so Time 600
                 // shows as "1:00".
-                TimeSpan tsFromVideoSeconds = new TimeSpan((long)(items[position].Time * 1000000));
+                TimeSpan timeSpan = new TimeSpan(items[position].Time * 1000000);
                 // Whole minutes, so an hour or more shows as 60 minutes or more.
-                view.FindViewById<TextView>(Resource.Id.Time).Text = (int)tsFromVideoSeconds.TotalMinutes + tsFromVideoSeconds.ToString(@"\:ss");
+                view.FindViewById<TextView>(Resource.Id.Time).Text = (int)timeSpan.TotalMinutes + timeSpan.ToString(@"\:ss");
                 BitmapUtils.Download(items[position].Thumb1, view.FindViewById<ImageView>(Resource.Id.Thumb), context.Resources, null);
 
                 return view;
@@ -80,7 +80,7 @@ namespace Cheesesquare
 		private void Lv_ItemClick(object sender, AdapterView.ItemClickEventArgs e) {
 			// Stored before Next, since NextActivity reads these fields instead of taking
 			// arguments.
-			_context = ((View)e.Parent).Context;
+			_context = e.Parent.Context;
 			_youTubeId = Settings.Default.TopVideos[e.Position].YouTubeId;
 			_adService.Next ();
 		}
