@@ -52,8 +52,7 @@ namespace Cheesesquare
             var request = HttpWebRequest.Create(url);
             using var response = await request.GetResponseAsync();
             using var sr = new StreamReader(response.GetResponseStream());
-            var responseText = sr.ReadToEnd();
-            return responseText;
+            return sr.ReadToEnd();
         }
         
         public string Uuid
