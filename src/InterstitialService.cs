@@ -11,17 +11,17 @@ namespace Cheesesquare
     {
       
         private Activity _context;
-        public InterstitialService(Activity context, IHasNextActivity that, int index)
+        public InterstitialService(Activity context, IHasNextActivity nextActivity, int index)
         {
             _context = context;
-            _that = that;
+            _nextActivity = nextActivity;
             // The decision is fixed at construction and does not change if settings change later.
             _show = Settings.Default.ShowInterstitial(index);
             if (_show)            
             {                  
                 _ad = new InterstitialAd(context);
                 _ad.AdUnitId = Settings.Default.Interstitial;
-                AdListener listener = new AdListener(this, that);                
+                AdListener listener = new AdListener(this, nextActivity);                
                 _ad.AdListener = listener;
                 AdRequest adRequest = new AdRequest.Builder().Build();
                 // The ad is requested up front so it can finish loading before the user taps.
@@ -44,17 +44,17 @@ namespace Cheesesquare
                 }
                 else
                 {
-                    _that.NextActivity();
+                    _nextActivity.NextActivity();
                 }
             }
             else
             {
-                _that.NextActivity();
+                _nextActivity.NextActivity();
             }
         }
 
         private InterstitialAd _ad;
-        private IHasNextActivity _that;
+        private IHasNextActivity _nextActivity;
         private bool _show;
 
         /// <summary>
@@ -63,15 +63,15 @@ namespace Cheesesquare
         private class AdListener : Android.Gms.Ads.AdListener
         {
             private InterstitialService _parent;
-            private IHasNextActivity _that;
-            public AdListener(InterstitialService parent, IHasNextActivity t)
+            private IHasNextActivity _nextActivity;
+            public AdListener(InterstitialService parent, IHasNextActivity nextActivity)
             {
                 _parent = parent;
-                _that = t;
+                _nextActivity = nextActivity;
             }
             public override void OnAdClosed()
             {
-                _that.NextActivity();
+                _nextActivity.NextActivity();
             }
         }
     }
